@@ -23,6 +23,17 @@ namespace ValvoTix.EcoExtensions.Tests
       public override void WriteLine(string message) { Lines.Add(message); }
     }
 
+    private sealed class SubscriberKeepingFilter : EcoCacheTraceFilter
+    {
+      public ExtentChangedEventHandler Subscribers;
+
+      public override event ExtentChangedEventHandler ExtentInvalidated
+      {
+        add { Subscribers += value; }
+        remove { Subscribers -= value; }
+      }
+    }
+
     private readonly InMemoryCache cache = new InMemoryCache();
     private readonly EcoCacheFilterPlugin plugin = new EcoCacheFilterPlugin();
     private readonly IClass person = new UmlClass("Person");
@@ -78,6 +89,15 @@ namespace ValvoTix.EcoExtensions.Tests
 
       Assert.Equal("Ada", cache.GetCurrentValue(locator, name));
       Assert.Empty(trace.Lines);
+
+      SubscriberKeepingFilter keeping = new SubscriberKeepingFilter();
+      plugin.CacheFilters.Add(new EcoCacheFilterCollectionItem { CacheFilter = keeping });
+      plugin.Enabled = true;
+      ExtentChangedEventHandler handler = c => { };
+      plugin.ExtentInvalidated += handler;
+      plugin.Enabled = false;
+      plugin.ExtentInvalidated -= handler;
+      Assert.Null(keeping.Subscribers);
     }
 
     [Fact]

@@ -96,8 +96,8 @@ namespace ValvoTix.EcoExtensions.CacheFiltering
 
     public event ExtentChangedEventHandler ExtentInvalidated
     {
-      add { NextCache.ExtentInvalidated += value; }
-      remove { NextCache.ExtentInvalidated -= value; }
+      add { EcoCache.ExtentInvalidated += value; }
+      remove { EcoCache.ExtentInvalidated -= value; }
     }
 
     public void ApplyTranslationList(IdTranslationList idTranslationList)
