@@ -4,8 +4,6 @@ namespace ValvoTix.EcoExtensions.CacheFiltering
   using System.ComponentModel;
   using System.Collections.Generic;
   using System.Drawing;
-  using System.Security.Cryptography;
-  using System.Security;
 
   using Eco.Cache;
   using Eco.DataRepresentation;

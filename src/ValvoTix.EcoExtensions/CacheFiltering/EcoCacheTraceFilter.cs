@@ -3,8 +3,6 @@ namespace ValvoTix.EcoExtensions.CacheFiltering
   using System;
   using System.Diagnostics;
   using System.ComponentModel;
-  using System.Security.Cryptography;
-  using System.Security;
 
   using Eco.Cache;
   using Eco.DataRepresentation;

@@ -1,8 +1,5 @@
 namespace ValvoTix.EcoExtensions.CacheFiltering
 {
-  using System.Security.Cryptography;
-  using System.Security;
-
   using Eco.Cache;
   using Eco.DataRepresentation;
   using Eco.Gateway;
