@@ -60,7 +60,7 @@ namespace ValvoTix.EcoExtensions.Tests
       plugin.EcoCache = cache;
       plugin.Enabled = true;
       List<Locator> changed = new List<Locator>();
-      plugin.ValueChanged += (locator_, feature) => changed.Add(locator_);
+      plugin.ValueChanged += (changedLocator, feature) => changed.Add(changedLocator);
 
       Locator locator = plugin.CreateNewObject(person);
       trace.Lines.Clear();
